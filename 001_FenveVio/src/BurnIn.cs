@@ -5,7 +5,7 @@ using System.Text;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
-using FenveVioEJ511.UVCExtension;
+using PriveZo.UVCExtension;
 using System.Xml;
 
 namespace FenveVio

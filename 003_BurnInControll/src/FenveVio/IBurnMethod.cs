@@ -26,7 +26,11 @@ namespace FenveVio
 	{
 		FAIL = -1,
 		UNKNOWN = 0,
-		SUCCESS = 1
+		SUCCESS = 1,
+		Fail = FAIL,
+		None = UNKNOWN,
+		Success = SUCCESS,
+		Burned = SUCCESS
 	}
 
 	public interface IBurnMethod

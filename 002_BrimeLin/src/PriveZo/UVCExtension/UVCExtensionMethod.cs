@@ -56,6 +56,35 @@ namespace PriveZo.UVCExtension
         }
 
         /// <summary>
+        /// Gives the first non-empty display name that Init listed, or "" and false when Init
+        /// listed none.
+        /// </summary>
+        public bool GetDisplayName(out string strDisplayName)
+        {
+            strDisplayName = strDeviceList.FirstOrDefault(strDevice => !string.IsNullOrEmpty(strDevice)) ?? "";
+            return strDisplayName.Length > 0;
+        }
+
+        /// <summary>
+        /// Reads the firmware version from extension unit 0x0A of the first listed device: its
+        /// first four bytes in decimal joined by '.', so 01 00 00 17 gives "1.0.0.23". Returns ""
+        /// when fewer than four bytes are read.
+        /// </summary>
+        public string GetUpdateVersion()
+        {
+            try
+            {
+                string strDevice;
+                GetDisplayName(out strDevice);
+                string[] strValueArray = GetExtensionUnit(strDevice, 0x0A).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (strValueArray.Length >= 4)
+                    return string.Join(".", strValueArray.Take(4).Select(strHexElement => Convert.ToInt32(strHexElement, 16).ToString()));
+            }
+            catch (Exception) { }
+            return "";
+        }
+
+        /// <summary>
         /// Reads extension unit 0x0B and replaces its second byte with F1 before the burn or F2
         /// after it. The result reflects only the last device written.
         /// </summary>

@@ -177,9 +177,9 @@ namespace FenveVio
             // The temporary folder is removed even when the burn failed.
             DeleteTempFile();
 
-            // The exit code is read without waiting for the process to exit. A throw at this point
-            // is not caught.
-            LogFile("Finished. Result:" + ((FinalResult == BurnInState.Burned) ? "Success" : "Fail") + "=================================" + "Exit Code:" + (oProceedProcess != null ? oProceedProcess.ExitCode.ToString() : ""), true);
+            // Waits at most 5 s for the process to exit before its exit code is read; one still
+            // running logs no exit code.
+            LogFile("Finished. Result:" + ((FinalResult == BurnInState.Burned) ? "Success" : "Fail") + "=================================" + "Exit Code:" + (oProceedProcess != null && oProceedProcess.WaitForExit(5000) ? oProceedProcess.ExitCode.ToString() : ""), true);
 
             return (int)FinalResult;
         }

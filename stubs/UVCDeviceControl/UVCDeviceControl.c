@@ -89,17 +89,18 @@ int GetExtensionUnit(void *instance, char *display_name, int id, unsigned char *
 	return 1;
 }
 
-/* The unit keeps its length: only as many bytes as it already holds are taken from content. */
+/* A unit's length is fixed, as a UVC extension unit control's is: a write of another size fails. */
 int SetExtensionUnit(void *instance, char *display_name, int id, unsigned char *content, int size)
 {
 	unsigned char bytes[MAX_UNIT_BYTES];
 	char path[4096];
 	int count, i;
 	FILE *unit;
-	if (!read_unit(id, bytes, &count) || !unit_path(path, sizeof path, id) || (unit = fopen(path, "w")) == NULL)
+	if (!read_unit(id, bytes, &count) || size != count || !unit_path(path, sizeof path, id)
+	    || (unit = fopen(path, "w")) == NULL)
 		return 0;
 	for (i = 0; i < count; i++)
-		fprintf(unit, i == 0 ? "%02X" : " %02X", i < size ? content[i] : bytes[i]);
+		fprintf(unit, i == 0 ? "%02X" : " %02X", content[i]);
 	fputc('\n', unit);
 	fclose(unit);
 	return 1;

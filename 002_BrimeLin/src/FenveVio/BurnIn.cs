@@ -178,15 +178,20 @@ namespace FenveVio
             DeleteTempFile();
 
             // Waits at most 5 s for the process to exit before its exit code is read; one still
-            // running logs no exit code.
+            // running logs no exit code and is then killed.
             LogFile("Finished. Result:" + ((FinalResult == BurnInState.Burned) ? "Success" : "Fail") + "=================================" + "Exit Code:" + (oProceedProcess != null && oProceedProcess.WaitForExit(5000) ? oProceedProcess.ExitCode.ToString() : ""), true);
+            if (oProceedProcess != null)
+            {
+                if (!oProceedProcess.HasExited)
+                    oProceedProcess.Kill();
+                oProceedProcess.Dispose();
+            }
 
             return (int)FinalResult;
         }
 
         /// <summary>
-        /// Returns false only when every attempt fails. A thrown exception is swallowed and
-        /// reported as success.
+        /// Returns false when every attempt fails or an exception is thrown.
         /// </summary>
         private bool SetUVCExtension(bool bBeforeBurn = true)
         {
@@ -214,7 +219,7 @@ namespace FenveVio
                 }
                 Thread.Sleep(500);
             }
-            catch (Exception) { }
+            catch (Exception) { return false; }
             return true;
         }
 
@@ -323,9 +328,14 @@ namespace FenveVio
             }
             catch (System.Exception ) { }
 
-            // Waits at most 5 s for the process to exit after its output closes.
+            // Waits at most 5 s for the process to exit after its output closes, then kills one
+            // still running and releases it.
             if (oProceedProcess != null)
-                oProceedProcess.WaitForExit(5000);
+            {
+                if (!oProceedProcess.WaitForExit(5000))
+                    oProceedProcess.Kill();
+                oProceedProcess.Dispose();
+            }
             return strVersion;
         }
 
@@ -342,8 +352,7 @@ namespace FenveVio
 
         /// <summary>
         /// Recursive copy that overwrites existing files. It returns false on the first file that
-        /// fails, but a failing subdirectory copy returns false without throwing, so its result is
-        /// ignored here.
+        /// fails, in this folder or in a subdirectory.
         /// </summary>
         bool CopyDirectory(string strSource, string strDestination)
         {
@@ -370,7 +379,8 @@ namespace FenveVio
             {
                 try
                 {
-                    CopyDirectory(Path.Combine(strSource, oDirectoryElement.Name), Path.Combine(strDestination, oDirectoryElement.Name));
+                    if (!CopyDirectory(Path.Combine(strSource, oDirectoryElement.Name), Path.Combine(strDestination, oDirectoryElement.Name)))
+                        return false;
                 }
                 catch (System.Exception) { return false; }
             }

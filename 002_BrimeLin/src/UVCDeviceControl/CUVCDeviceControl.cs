@@ -72,8 +72,7 @@ namespace UVCDeviceControl
 
         public bool SetExtensionUnit(StringBuilder strDisplayname, int nID, byte[] ArrayContent, int nSize)
         {
-            // The native side receives one more than the count of bytes given.
-            return SetExtensionUnit(m_pUVCDeviceControl, strDisplayname, nID, ArrayContent, nSize+1);
+            return SetExtensionUnit(m_pUVCDeviceControl, strDisplayname, nID, ArrayContent, nSize);
         }
 
         public bool GetExtensionUnit(StringBuilder strDisplayname, int nID, byte[] ArrayContent, ref int nSize)

@@ -104,6 +104,10 @@ namespace FenveVio
 
                 LogFile("Start Burn ========================");
 
+                // Taken before the tool starts, so a log that it creates at once falls inside the
+                // window checked below.
+                DateTime StartTime = DateTime.Now;
+
                 // Only file names are passed; they resolve in the tool's working directory. The
                 // tool, bin and config are all found in strBinSource.
                 oProcess = CreateProcess(oExecuteProgram, "B \"" + oBinInfo.Name + "\" \"" + oConfigInfo.Name + "\"");
@@ -116,10 +120,9 @@ namespace FenveVio
                 // This is the progress divisor until the tool reports "binfilelength". Until then
                 // it is the size of the burn tool's own file, not the bin.
                 double dFileLength = oExecuteProgram.Length;
-                DateTime StartTime = DateTime.Now;
 
                 // Reading continues until the tool closes its output. A throw inside the loop
-                // stops reading; the process is then only waited on below and is not killed.
+                // stops reading; the process is then waited on below and killed if it runs on.
                 while (!oProcess.StandardOutput.EndOfStream)
                 {
                     string strOutput = oProcess.StandardOutput.ReadLine();
@@ -263,8 +266,13 @@ namespace FenveVio
             if (oProcess != null)
             {
                 // This is reached on success and failure alike. It allows up to 5000 ms for exit,
-                // and the returned result does not depend on whether the tool exits.
-                oProcess.WaitForExit(5000);
+                // and the returned result does not depend on whether the tool exits. A tool still
+                // running then is killed, and the process is released.
+                if (!oProcess.WaitForExit(5000))
+                {
+                    oProcess.Kill();
+                }
+                oProcess.Dispose();
             }
 
             LogFile("StartBurn Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
@@ -311,6 +319,7 @@ namespace FenveVio
                 FileInfo oExecuteProgram = GetFileInfo(o_exeletring_File.First());
                 FileInfo oConfigInfo = GetFileInfo(o_conf_File.First());
 
+                DateTime StartTime = DateTime.Now;
                 // The serial is the value Init stored from GetSerialNumber, passed unquoted.
                 oProcess = CreateProcess(oExecuteProgram, "SER " + m_DLLInfo.strSerialNumber + " \"" + oConfigInfo.Name + "\"");
 
@@ -320,7 +329,6 @@ namespace FenveVio
                 }
 
                 LogFile("BurnSerialNumber start ========================");
-                DateTime StartTime = DateTime.Now;
                 
                 while (!oProcess.StandardOutput.EndOfStream)
                 {
@@ -416,7 +424,11 @@ namespace FenveVio
 
             if (oProcess != null)
             {
-                oProcess.WaitForExit(5000);
+                if (!oProcess.WaitForExit(5000))
+                {
+                    oProcess.Kill();
+                }
+                oProcess.Dispose();
             }
 
             LogFile("BurnSerialNumber Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
@@ -503,9 +515,8 @@ namespace FenveVio
 
                 LogFile("BurnSerialNumberFailCover start ========================");
                 // The batch file receives, in order, the burn tool, the bin, the config and the
-                // serial tool, each as a quoted name with no space between them. Its output is not
-                // read.
-                oProcess = CreateProcess(oBatInfo, "\"" + oExeInfo.Name + "\"" + "\"" + oBinInfo.Name + "\"" + "\"" + oConfigInfo.Name + "\"" + "\"" + oSerialExeInfo.Name + "\"");
+                // serial tool, each as a quoted name of its own.
+                oProcess = CreateProcess(oBatInfo, "\"" + oExeInfo.Name + "\"" + " \"" + oBinInfo.Name + "\"" + " \"" + oConfigInfo.Name + "\"" + " \"" + oSerialExeInfo.Name + "\"");
                 if (oProcess == null)
                 {
                     throw new Exception("Null process.");
@@ -520,12 +531,16 @@ namespace FenveVio
 
             if (oProcess != null)
             {
-                oProcess.WaitForExit(5000);
+                // The output is read to its end, so a full pipe cannot block the batch. The batch
+                // then has up to 5000 ms to exit, and only an exit code of 0 counts as recovered.
+                oProcess.StandardOutput.ReadToEnd();
+                if (!oProcess.WaitForExit(5000) || oProcess.ExitCode != 0)
+                {
+                    eState = BurnInState.Fail;
+                }
             }
 
-            // Any state that does not equal -1, including the starting None, becomes Success. A
-            // batch run that started therefore reports Success without its own result being
-            // checked.
+            // Any other state, including the starting None, becomes Success.
             if ((int)eState != -1)
             {
                 eState = BurnInState.Success;
@@ -609,6 +624,7 @@ namespace FenveVio
                 LogFile("GetSerialNumber oExeInfo, " + oExeInfo.FullName);
                 LogFile("GetSerialNumber oConfigInfo, " + oConfigInfo.FullName);
 
+                DateTime StartTime = DateTime.Now;
                 oProcess = CreateProcess(oExeInfo, "GSER" + "  \"" + oConfigInfo.Name + "\"");
                 if (oProcess == null)
                 {
@@ -616,7 +632,6 @@ namespace FenveVio
                 }
 
                 LogFile("GetSerialNumber start ========================");
-                DateTime StartTime = DateTime.Now;
                 
                 while (!oProcess.StandardOutput.EndOfStream)
                 {
@@ -769,6 +784,7 @@ namespace FenveVio
                     }
                     else
                     {
+                        strSerialNumber = nRandomValue.ToString();
                         char cPadding = '0';
                         for (int i = 0; i < 14 - nDigitCount; i++)
                         {
@@ -787,14 +803,17 @@ namespace FenveVio
 
             if (oProcess != null)
             {
-                oProcess.WaitForExit(5000);
+                if (!oProcess.WaitForExit(5000))
+                {
+                    oProcess.Kill();
+                }
+                oProcess.Dispose();
             }
             LogFile("GetSerialNumber Finished. strSerialNumber :" + strSerialNumber + "===111==========================");
             String strSerialNumberInSaveFile = "";
-            // Temp.txt is used only when its first line is non-blank. An empty serial is then
-            // replaced by the saved one, and a non-empty serial overwrites it. When the file is
-            // missing or blank, neither branch runs and nothing is saved.
-            if (ReadWriteSerilNumber(ref strSerialNumberInSaveFile, false))
+            // An empty serial is replaced by the saved one when Temp.txt's first line is non-blank,
+            // and a non-empty serial is always saved to it.
+            if (ReadWriteSerilNumber(ref strSerialNumberInSaveFile, false) || !String.IsNullOrWhiteSpace(strSerialNumber))
             {
                 // 沒取到, 就直接用存檔時的, 存檔時會是第一次燒入則沿用, 否則是亂數
                 if (String.IsNullOrWhiteSpace(strSerialNumber))

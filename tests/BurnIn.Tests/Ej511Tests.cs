@@ -111,10 +111,16 @@ namespace BurnIn.Tests
             WriteConfig("GC580", Tool("FenveVio.dll", Ej511Tool.Replace("P2pdRomMisc", "FailingMisc").Replace("Device.cfg", "Device") + " SerialBurn=\"true\" BurnBin=\"EJ511_FW\""));
 
             Assert.True(Run());
-            string strRecovery = ReadCameraFile("recovery");
-            Assert.Contains("P2pdRomProgram", strRecovery);
-            Assert.Contains("EJ511_FW.bin", strRecovery);
-            Assert.Contains("FailingMisc", strRecovery);
+            string[] arrRecovery = File.ReadAllLines(Path.Combine(Camera, "recovery"));
+            Assert.Equal(4, arrRecovery.Length);
+            Assert.Equal("P2pdRomProgram", arrRecovery[0]);
+            Assert.Equal("EJ511_FW.bin", arrRecovery[1]);
+            Assert.StartsWith("Device_", arrRecovery[2]);
+            Assert.Equal("FailingMisc", arrRecovery[3]);
+
+            // A recovery batch that fails ends the run false.
+            ResourceFile("01/BatchTool", "#!/bin/sh\nexit 1\n");
+            Assert.False(Run());
         }
 
         [Fact]

@@ -187,15 +187,18 @@ namespace BurnInControll
 				thProcessValueThread.Abort();
 			}
 			// Reset before the new thread starts so it does not exit at once. Setting it true in
-			// BurnInStart is what ends this tool's loop.
+			// BurnInStart is what ends this tool's loop, after one more poll.
 			bIsFinished = false;
 
 			thProcessValueThread = new Thread(() =>
 			{
 				double dProcessValueTotalTmp = 0;
+				bool bIsLastPoll = false;
 
-				while (!bIsFinished)
+				// The poll after bIsFinished is set still runs, so the tool's final change counts.
+				while (!bIsLastPoll)
 				{
+					bIsLastPoll = bIsFinished;
 					// Adds only the change since the last poll, weighted by this tool's share of
 					// the total time. With durations 30 and 70, the first tool going from 0 to 50
 					// percent adds 50 * 30 / 100 = 15.

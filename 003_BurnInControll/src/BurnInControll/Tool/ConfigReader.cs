@@ -37,9 +37,9 @@ namespace BurnInControll.Tool
 				// Expects the root element FWUPdate holding one BurnInConfig element. If either is
 				// missing, the version and device come back empty and the list comes back empty.
 				XmlNode Node = oXmlDocument.SelectSingleNode("FWUPdate");
-                oBurnInStruct.strUpdateVersion = GetConfigVersion(Node.SelectSingleNode("BurnInConfig"));
-				oBurnInStruct.strDevice = GetConfigDevice(Node.SelectSingleNode("BurnInConfig"));
-                oBurnInStruct.UpdateList = GetBurnToolInfo(Node.SelectSingleNode("BurnInConfig"));
+                oBurnInStruct.strUpdateVersion = GetConfigVersion(Node?.SelectSingleNode("BurnInConfig"));
+				oBurnInStruct.strDevice = GetConfigDevice(Node?.SelectSingleNode("BurnInConfig"));
+                oBurnInStruct.UpdateList = GetBurnToolInfo(Node?.SelectSingleNode("BurnInConfig"));
 			}
 
 			return oBurnInStruct;

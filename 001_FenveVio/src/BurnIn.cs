@@ -432,10 +432,11 @@ namespace FenveVio
             }
 
             LogFile("BurnSerialNumber Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
-            // The file is deleted whatever the result, so the next GetSerialNumber detects the
+            // The file is deleted after a successful write, so the next GetSerialNumber detects the
             // camera again and copies a fresh Device.cfg. File.Copy there does not overwrite, so
-            // the file must be gone first.
-            if (File.Exists("RESOURCE/01/Device.cfg"))
+            // the file must be gone first. After a failure the recovery step still needs it and
+            // deletes it itself.
+            if (eState == BurnInState.Success && File.Exists("RESOURCE/01/Device.cfg"))
             {
                 File.Delete("RESOURCE/01/Device.cfg");
             }
@@ -547,6 +548,11 @@ namespace FenveVio
             }
 
             LogFile("BurnSerialNumberFailCover Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
+            // Deleted for the same reason as in BurnSerialNumber, once the recovery is done with it.
+            if (File.Exists("RESOURCE/01/Device.cfg"))
+            {
+                File.Delete("RESOURCE/01/Device.cfg");
+            }
             return (int)eState;
         }
 

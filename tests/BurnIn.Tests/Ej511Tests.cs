@@ -106,17 +106,16 @@ namespace BurnIn.Tests
         {
             ResourceFile("01/FailingMisc", "#!/bin/sh\n[ \"$1\" = SER ] && echo \"Burn Fail\" || exec ./P2pdRomMisc \"$@\"\n");
             CameraFile("serial", "AB12CD34EF5678");
-            // SER deletes Device.cfg whatever its result, so the recovery finds its config only
-            // when SerialConfig matches another config too.
-            WriteConfig("GC580", Tool("FenveVio.dll", Ej511Tool.Replace("P2pdRomMisc", "FailingMisc").Replace("Device.cfg", "Device") + " SerialBurn=\"true\" BurnBin=\"EJ511_FW\""));
+            WriteConfig("GC580", Tool("FenveVio.dll", Ej511Tool.Replace("P2pdRomMisc", "FailingMisc") + " SerialBurn=\"true\" BurnBin=\"EJ511_FW\""));
 
             Assert.True(Run());
             string[] arrRecovery = File.ReadAllLines(Path.Combine(Camera, "recovery"));
             Assert.Equal(4, arrRecovery.Length);
             Assert.Equal("P2pdRomProgram", arrRecovery[0]);
             Assert.Equal("EJ511_FW.bin", arrRecovery[1]);
-            Assert.StartsWith("Device_", arrRecovery[2]);
+            Assert.Equal("Device.cfg", arrRecovery[2]);
             Assert.Equal("FailingMisc", arrRecovery[3]);
+            Assert.False(File.Exists("RESOURCE/01/Device.cfg"));
 
             // A recovery batch that fails ends the run false.
             ResourceFile("01/BatchTool", "#!/bin/sh\nexit 1\n");

@@ -548,7 +548,7 @@ namespace FenveVio
             }
 
             LogFile("BurnSerialNumberFailCover Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
-            // Deleted for the same reason as in BurnSerialNumber, once the recovery is done with it.
+            // Deleted as in BurnSerialNumber, now that the recovery is done with it.
             if (File.Exists("RESOURCE/01/Device.cfg"))
             {
                 File.Delete("RESOURCE/01/Device.cfg");

@@ -52,7 +52,7 @@ namespace FenveVio
         {
             // The test info is reloaded so logging follows the current verinfo.xml.
             m_BurnTestInfo = GetFWBurnTestInfo();
-            BurnInState eState = BurnInState.Fail;
+            BurnInState eState = BurnInState.FAIL;
             Process oProcess = null;
 
             try
@@ -157,7 +157,7 @@ namespace FenveVio
                         {
                             // 成功直接設定為Burn的比例
                             m_nProcessPersent = m_DLLInfo.bIsSerialBurn ? 95 : 100;
-                            eState = BurnInState.Success;
+                            eState = BurnInState.SUCCESS;
                         }
 
                         // 可以直接離開, 也可以等待程式自動結束
@@ -193,7 +193,7 @@ namespace FenveVio
                 }
 
                 // 檢查有沒有寫入到log裡面
-                if ((int)eState != (int)BurnInState.Success)
+                if ((int)eState != (int)BurnInState.SUCCESS)
                 {
                     DateTime EndTime = DateTime.Now;
                     // This path resolves against the current directory, not strBinSource or the
@@ -243,7 +243,7 @@ namespace FenveVio
                     if (String.Compare(strCheck, "Burn Pass") == 0)
                     {
                         LogFile("Found- Burn Pass");
-                        eState = BurnInState.Success;
+                        eState = BurnInState.SUCCESS;
                     }
                     else
                     {
@@ -252,7 +252,7 @@ namespace FenveVio
                         LogFile(strContent);
                         LogFile("log file length=" + strContent.Length.ToString());
                         LogFile("Target content=" + strCheck);
-                        eState = BurnInState.Fail;
+                        eState = BurnInState.FAIL;
                     }
                 }
             }
@@ -260,7 +260,7 @@ namespace FenveVio
             {
                 DebugView(ex.Message);
                 LogFile("StartBurn occur error, " + ex.Message);
-                eState = BurnInState.Fail;
+                eState = BurnInState.FAIL;
             }
 
             if (oProcess != null)
@@ -275,7 +275,7 @@ namespace FenveVio
                 oProcess.Dispose();
             }
 
-            LogFile("StartBurn Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
+            LogFile("StartBurn Finished. Result: " + (eState == BurnInState.SUCCESS ? "Success" : "Fail") + " ========================");
             return (int)eState;
         }
 
@@ -286,7 +286,7 @@ namespace FenveVio
 
         public int BurnSerialNumber()
         {
-            BurnInState eState = BurnInState.Fail;
+            BurnInState eState = BurnInState.FAIL;
             Process oProcess = null;
             string[] o_exeletring_File = new string[1];
             string[] o_conf_File = new string[1];
@@ -341,7 +341,7 @@ namespace FenveVio
                     if (oProgramOutPut.Contains("Burn Pass"))
                     {
                         m_nProcessPersent = 100;
-                        eState = BurnInState.Success;
+                        eState = BurnInState.SUCCESS;
                     }
                     else if(oProgramOutPut.Contains("Fail"))
                     {
@@ -403,7 +403,7 @@ namespace FenveVio
                      if (String.Compare(strCheck, "Burn Pass") == 0)
                      {
                          LogFile("Found- Burn (Serial) Pass");
-                         eState = BurnInState.Success;
+                         eState = BurnInState.SUCCESS;
                      }
                      else
                      {    
@@ -419,7 +419,7 @@ namespace FenveVio
             {
                 DebugView(ex.Message);
                 LogFile("BurnSerialNumber occur error, " + ex.Message);
-                eState = BurnInState.Fail;
+                eState = BurnInState.FAIL;
             }
 
             if (oProcess != null)
@@ -431,12 +431,12 @@ namespace FenveVio
                 oProcess.Dispose();
             }
 
-            LogFile("BurnSerialNumber Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
+            LogFile("BurnSerialNumber Finished. Result: " + (eState == BurnInState.SUCCESS ? "Success" : "Fail") + " ========================");
             // The file is deleted after a successful write, so the next GetSerialNumber detects the
             // camera again and copies a fresh Device.cfg. File.Copy there does not overwrite, so
             // the file must be gone first. After a failure the recovery step still needs it and
             // deletes it itself.
-            if (eState == BurnInState.Success && File.Exists("RESOURCE/01/Device.cfg"))
+            if (eState == BurnInState.SUCCESS && File.Exists("RESOURCE/01/Device.cfg"))
             {
                 File.Delete("RESOURCE/01/Device.cfg");
             }
@@ -445,7 +445,7 @@ namespace FenveVio
         
         public int BurnSerialNumberFailCover()
         {
-            BurnInState eState = BurnInState.None;
+            BurnInState eState = BurnInState.UNKNOWN;
             Process oProcess = null;
             string[] o_exeletring_File = new string[1];
             string[] o_conf_File = new string[1];
@@ -527,7 +527,7 @@ namespace FenveVio
             {
                 DebugView(ex.Message);
                 LogFile("BurnSerialNumberFailCover occur error, " + ex.Message);
-                eState = BurnInState.Fail;
+                eState = BurnInState.FAIL;
             }
 
             if (oProcess != null)
@@ -537,17 +537,17 @@ namespace FenveVio
                 oProcess.StandardOutput.ReadToEnd();
                 if (!oProcess.WaitForExit(5000) || oProcess.ExitCode != 0)
                 {
-                    eState = BurnInState.Fail;
+                    eState = BurnInState.FAIL;
                 }
             }
 
             // Any other state, including the starting None, becomes Success.
             if ((int)eState != -1)
             {
-                eState = BurnInState.Success;
+                eState = BurnInState.SUCCESS;
             }
 
-            LogFile("BurnSerialNumberFailCover Finished. Result: " + (eState == BurnInState.Success ? "Success" : "Fail") + " ========================");
+            LogFile("BurnSerialNumberFailCover Finished. Result: " + (eState == BurnInState.SUCCESS ? "Success" : "Fail") + " ========================");
             // Deleted as in BurnSerialNumber, now that the recovery is done with it.
             if (File.Exists("RESOURCE/01/Device.cfg"))
             {

@@ -32,7 +32,7 @@ namespace FenveVio
         public int StartBurn() {
             m_BurnTestInfo = GetFWBurnTestInfo();
 
-            BurnInState FinalResult = BurnInState.Fail;
+            BurnInState FinalResult = BurnInState.FAIL;
 
             Process oProceedProcess = null;
 
@@ -80,7 +80,7 @@ namespace FenveVio
                 // started.
                 if(!Directory.Exists(strTempFolderPath))
                 {
-                    FinalResult = BurnInState.Fail;
+                    FinalResult = BurnInState.FAIL;
                     throw new System.Exception("Wrong directory input.");
                 }
 
@@ -128,7 +128,7 @@ namespace FenveVio
                         if (strPersentLine.Contains("success") || strPersentLine.Contains("succeed"))
                         {
                             m_nProcessPersent = 100d;
-                            FinalResult = BurnInState.Burned;
+                            FinalResult = BurnInState.SUCCESS;
                             // Pause after success before reading further output.
                             Thread.Sleep(1000);
                         }
@@ -163,7 +163,7 @@ namespace FenveVio
             {
                 DEBUGVIEW.DebugView(ex.Message);
                 LogFile(ex.Message, true);
-                FinalResult = BurnInState.Fail;
+                FinalResult = BurnInState.FAIL;
             }
 
             // Runs after success and after failure alike, so the LED is restored whatever the
@@ -179,7 +179,7 @@ namespace FenveVio
 
             // Waits at most 5 s for the process to exit before its exit code is read; one still
             // running logs no exit code and is then killed.
-            LogFile("Finished. Result:" + ((FinalResult == BurnInState.Burned) ? "Success" : "Fail") + "=================================" + "Exit Code:" + (oProceedProcess != null && oProceedProcess.WaitForExit(5000) ? oProceedProcess.ExitCode.ToString() : ""), true);
+            LogFile("Finished. Result:" + ((FinalResult == BurnInState.SUCCESS) ? "Success" : "Fail") + "=================================" + "Exit Code:" + (oProceedProcess != null && oProceedProcess.WaitForExit(5000) ? oProceedProcess.ExitCode.ToString() : ""), true);
             if (oProceedProcess != null)
             {
                 if (!oProceedProcess.HasExited)

@@ -26,11 +26,7 @@ namespace FenveVio
 	{
 		FAIL = -1,
 		UNKNOWN = 0,
-		SUCCESS = 1,
-		Fail = FAIL,
-		None = UNKNOWN,
-		Success = SUCCESS,
-		Burned = SUCCESS
+		SUCCESS = 1
 	}
 
 	public interface IBurnMethod

@@ -193,7 +193,7 @@ namespace FenveVio
                 }
 
                 // 檢查有沒有寫入到log裡面
-                if ((int)eState != (int)BurnInState.SUCCESS)
+                if (eState != BurnInState.SUCCESS)
                 {
                     DateTime EndTime = DateTime.Now;
                     // This path resolves against the current directory, not strBinSource or the
@@ -359,7 +359,7 @@ namespace FenveVio
 
                 // This falls back to the tool's log when no "Burn Pass" line appeared. It uses the
                 // same creation-time window and tail check as StartBurn.
-                if ((int)eState == -1)
+                if (eState == BurnInState.FAIL)
                 {
                     DateTime EndTime = DateTime.Now;
                      string sFolderPath = @".\RESOURCE\01\Log_P2pdRomMisc";
@@ -541,8 +541,8 @@ namespace FenveVio
                 }
             }
 
-            // Any other state, including the starting None, becomes Success.
-            if ((int)eState != -1)
+            // Any other state, including the starting UNKNOWN, becomes SUCCESS.
+            if (eState != BurnInState.FAIL)
             {
                 eState = BurnInState.SUCCESS;
             }

@@ -505,7 +505,7 @@ namespace FenveVio
                         XmlAttribute attrDll = OneNode.Attributes["Times"];
                         if (attrDll != null)
                         {
-                            string strValue = attrDll.Value as string;
+                            string strValue = attrDll.Value;
                             int.TryParse(strValue, out oInfo.nTimes);
                             // A missing or non-positive Times value becomes 1.
                             if (oInfo.nTimes <= 0)
@@ -514,18 +514,18 @@ namespace FenveVio
                         XmlAttribute attrDelaySec = OneNode.Attributes["DelaySec"];
                         if (attrDelaySec != null)
                         {
-                            string strValue = attrDelaySec.Value as string;
+                            string strValue = attrDelaySec.Value;
                             int.TryParse(strValue, out oInfo.nDelaySec);
                         }
                         XmlAttribute attrName = OneNode.Attributes["Name"];
                         if (attrName != null)
                         {
-                            oInfo.strDllName = attrName.Value as string;
+                            oInfo.strDllName = attrName.Value;
                         }
                         XmlAttribute attrLog = OneNode.Attributes["Log"];
                         if (attrLog != null)
                         {
-                            string strValue = attrLog.Value as string;
+                            string strValue = attrLog.Value;
                             bool.TryParse(strValue, out oInfo.bWriteLog);
                         }
                     }

@@ -131,9 +131,7 @@ namespace BurnInControll
 			{
 				Assembly assemb = Assembly.LoadFrom(Info.strDllName);
                 IBurnMethod oIBurnMethod = (IBurnMethod)assemb.CreateInstance("FenveVio.BurnIn");
-				BurnInState burnInState = BurnInState.UNKNOWN;
-
-				burnInState = (BurnInState)oIBurnMethod.Init(Info);
+				BurnInState burnInState = (BurnInState)oIBurnMethod.Init(Info);
 				
 				UpdateProcessBar(oIBurnMethod, Info);
 

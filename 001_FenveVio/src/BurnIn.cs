@@ -288,7 +288,7 @@ namespace FenveVio
         {
             BurnInState eState = BurnInState.FAIL;
             Process oProcess = null;
-            string[] o_exeletring_File = new string[1];
+            string[] o_serialExe_File = new string[1];
             string[] o_conf_File = new string[1];
 
             try
@@ -302,9 +302,9 @@ namespace FenveVio
                     throw new Exception("Wrong directory input.");
                 }
 
-                o_exeletring_File = Directory.GetFiles(m_DLLInfo.strBinSource).Where(x => x.ToLower().Contains(m_DLLInfo.strSerialExe.ToLower())).ToArray();
+                o_serialExe_File = Directory.GetFiles(m_DLLInfo.strBinSource).Where(x => x.ToLower().Contains(m_DLLInfo.strSerialExe.ToLower())).ToArray();
 
-                if (o_exeletring_File.Count() <= 0)
+                if (o_serialExe_File.Count() <= 0)
                 {
                     throw new Exception("Error: Exe count == 0");
                 }
@@ -316,7 +316,7 @@ namespace FenveVio
                     throw new Exception("Error: ConfigFile count == 0");
                 }
 
-                FileInfo oExecuteProgram = GetFileInfo(o_exeletring_File.First());
+                FileInfo oExecuteProgram = GetFileInfo(o_serialExe_File.First());
                 FileInfo oConfigInfo = GetFileInfo(o_conf_File.First());
 
                 DateTime StartTime = DateTime.Now;
@@ -447,7 +447,7 @@ namespace FenveVio
         {
             BurnInState eState = BurnInState.UNKNOWN;
             Process oProcess = null;
-            string[] o_exeletring_File = new string[1];
+            string[] o_serialExe_File = new string[1];
             string[] o_conf_File = new string[1];
             string[] o_bat_File = new string[1];
 
@@ -460,9 +460,9 @@ namespace FenveVio
                     throw new Exception("Wrong directory input.");
                 }
 
-                o_exeletring_File = Directory.GetFiles(m_DLLInfo.strBinSource).Where(x => x.ToLower().Contains(m_DLLInfo.strSerialExe.ToLower())).ToArray();
+                o_serialExe_File = Directory.GetFiles(m_DLLInfo.strBinSource).Where(x => x.ToLower().Contains(m_DLLInfo.strSerialExe.ToLower())).ToArray();
 
-                if (o_exeletring_File.Count() <= 0)
+                if (o_serialExe_File.Count() <= 0)
                 {
                     throw new Exception("Error: Exe count == 0");
                 }
@@ -474,7 +474,7 @@ namespace FenveVio
                     throw new Exception("Error: ConfigFile count == 0");
                 }
 
-                FileInfo oSerialExeInfo = GetFileInfo(o_exeletring_File.First());
+                FileInfo oSerialExeInfo = GetFileInfo(o_serialExe_File.First());
                 FileInfo oConfigInfo = GetFileInfo(o_conf_File.First());
 
                 // 取得Batch產生的檔案
@@ -712,20 +712,20 @@ namespace FenveVio
                     {
                         LogFile("Found- Burn Pass");
                         // 找本機序號
-                        int nMacro = strContent.IndexOf("The Serial Number : ", StringComparison.Ordinal);
+                        int nHeaderIndex = strContent.IndexOf("The Serial Number : ", StringComparison.Ordinal);
 
-                        if (nMacro >= 0)
+                        if (nHeaderIndex >= 0)
                         {
                             // 20 is the length of "The Serial Number : ", so the start index
                             // points just past the header. The loop then takes every second
                             // character, 14 in all: a header at index 100 reads indices 120, 122,
                             // … 146. A log that ends before that span makes Substring throw, and
                             // the catch returns an empty serial.
-                            int nMacroStartIndex = nMacro + 20;
+                            int nSerialStartIndex = nHeaderIndex + 20;
 
                             for (int i = 0; i < 14; i++)
                             {
-                                strSerialNumber = strSerialNumber + strContent.Substring(nMacroStartIndex + (i * 2), 1);
+                                strSerialNumber = strSerialNumber + strContent.Substring(nSerialStartIndex + (i * 2), 1);
                             }
                         }
                         else
@@ -1067,11 +1067,11 @@ namespace FenveVio
         /// </summary>
         private void KillProcess(string ProcessName)
         {
-            FileInfo strTMPProcessName = new FileInfo(ProcessName);
+            FileInfo oProcessFileInfo = new FileInfo(ProcessName);
 
-            if (!String.IsNullOrEmpty(strTMPProcessName.Extension))
+            if (!String.IsNullOrEmpty(oProcessFileInfo.Extension))
             {
-                ProcessName = strTMPProcessName.Name.Replace(strTMPProcessName.Extension, "");
+                ProcessName = oProcessFileInfo.Name.Replace(oProcessFileInfo.Extension, "");
             }
 
             Process CurrentProcess = Process.GetCurrentProcess();
@@ -1278,12 +1278,12 @@ namespace FenveVio
         {
             bool bRes = false;
             // fixed name
-            string strDir = "Temp.txt";
+            string strFileName = "Temp.txt";
             try
             {
                 if (bIsWirte)
                 {                   
-                    using (StreamWriter writer = new StreamWriter(strDir))
+                    using (StreamWriter writer = new StreamWriter(strFileName))
                     {
                         writer.WriteLine(strSerialNumber);
                         bRes = true;
@@ -1292,9 +1292,9 @@ namespace FenveVio
                 }
                 else
                 {
-                    if (File.Exists(strDir))
+                    if (File.Exists(strFileName))
                     {
-                        using (StreamReader sr = new StreamReader(strDir))
+                        using (StreamReader sr = new StreamReader(strFileName))
                         {
                             strSerialNumber = sr.ReadLine();
                             bRes = !string.IsNullOrWhiteSpace(strSerialNumber);

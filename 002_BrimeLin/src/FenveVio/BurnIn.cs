@@ -86,16 +86,16 @@ namespace FenveVio
 
                 // Matching is a case-insensitive substring test on the full path, so the first
                 // matching file is used when more than one contains the name.
-                var oBinFileCount = from x in Directory.GetFiles(strTempFolderPath) where x.ToLower().Contains(m_DLLInfo.strBurnBin.ToLower()) select x;
-                if (oBinFileCount.Count() <= 0) throw new System.Exception("Error: Bin count == 0");
+                var oBinFiles = from x in Directory.GetFiles(strTempFolderPath) where x.ToLower().Contains(m_DLLInfo.strBurnBin.ToLower()) select x;
+                if (oBinFiles.Count() <= 0) throw new System.Exception("Error: Bin count == 0");
 
-                var oExecuteProgramCount = from x in Directory.GetFiles(strTempFolderPath) where x.ToLower().Contains(m_DLLInfo.strBurnExe.ToLower()) select x;
-                if (oExecuteProgramCount.Count() <= 0) throw new System.Exception("Error: Exe count == 0");
+                var oExecuteProgramFiles = from x in Directory.GetFiles(strTempFolderPath) where x.ToLower().Contains(m_DLLInfo.strBurnExe.ToLower()) select x;
+                if (oExecuteProgramFiles.Count() <= 0) throw new System.Exception("Error: Exe count == 0");
 
                 // GetFileInfo throws rather than returning null, so a missing file ends in the
                 // catch below.
-                FileInfo oExecuteProgram = GetFileInfo(oExecuteProgramCount.First());
-                FileInfo oFileInfo = GetFileInfo(oBinFileCount.First());
+                FileInfo oExecuteProgram = GetFileInfo(oExecuteProgramFiles.First());
+                FileInfo oFileInfo = GetFileInfo(oBinFiles.First());
 
                 if (oExecuteProgram == null) throw new Exception("Error: oExecuteProgram == null");
 
@@ -302,10 +302,10 @@ namespace FenveVio
                 if (!Directory.Exists(m_DLLInfo.strBinSource))
                     m_DLLInfo.strBinSource = Directory.GetCurrentDirectory() + @"\" + m_DLLInfo.strBinSource;
                 // Runs the tool from the source folder, not from the temporary copy.
-                var oExecuteProgramCount = from x in Directory.GetFiles(m_DLLInfo.strBinSource) where x.ToLower().Contains(m_DLLInfo.strBurnExe.ToLower()) select x;
-                if (oExecuteProgramCount.Count() <= 0) throw new System.Exception("Error: Exe count == 0");
+                var oExecuteProgramFiles = from x in Directory.GetFiles(m_DLLInfo.strBinSource) where x.ToLower().Contains(m_DLLInfo.strBurnExe.ToLower()) select x;
+                if (oExecuteProgramFiles.Count() <= 0) throw new System.Exception("Error: Exe count == 0");
 
-                FileInfo oExecuteProgram = GetFileInfo(oExecuteProgramCount.First());
+                FileInfo oExecuteProgram = GetFileInfo(oExecuteProgramFiles.First());
                 KillProcess(oExecuteProgram.Name);
 
                 oProceedProcess = CreateProcess(oExecuteProgram, "ver");
@@ -425,13 +425,13 @@ namespace FenveVio
 
             if (!string.IsNullOrEmpty(oFileInfo.Extension))
                 ProcessName = oFileInfo.Name.Replace(oFileInfo.Extension, "");
-            Process proceedingProcess = Process.GetCurrentProcess();
+            Process CurrentProcess = Process.GetCurrentProcess();
             Process[] p = Process.GetProcessesByName(ProcessName);
             for (int i = 0; i < p.Length; i++)
             {
                 try 
                 {
-                    if (p[i].Id != proceedingProcess.Id)
+                    if (p[i].Id != CurrentProcess.Id)
                         p[i].Kill();
                 }
                 catch (Exception ex)
@@ -502,10 +502,10 @@ namespace FenveVio
                     }
                     foreach (XmlNode OneNode in oTestInfos)
                     {
-                        XmlAttribute attrDll = OneNode.Attributes["Times"];
-                        if (attrDll != null)
+                        XmlAttribute attrTimes = OneNode.Attributes["Times"];
+                        if (attrTimes != null)
                         {
-                            string strValue = attrDll.Value;
+                            string strValue = attrTimes.Value;
                             int.TryParse(strValue, out oInfo.nTimes);
                             // A missing or non-positive Times value becomes 1.
                             if (oInfo.nTimes <= 0)

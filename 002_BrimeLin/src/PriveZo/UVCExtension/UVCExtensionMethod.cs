@@ -165,12 +165,12 @@ namespace PriveZo.UVCExtension
                 UVCDeviceControl.GetExtensionUnit(strGetDevice, nExtensionID, ArrayValue, ref nSize);
                 for (int nN = 0; nN < nSize; nN++)
                 {
-                    String strDec = Convert.ToInt32(ArrayValue[nN]).ToString("X");
+                    String strHex = ArrayValue[nN].ToString("X");
 
                     if (!string.IsNullOrWhiteSpace(strHexValue))
-                        strHexValue = string.Format("{0} {1}", strHexValue, strDec);
+                        strHexValue = string.Format("{0} {1}", strHexValue, strHex);
                     else
-                        strHexValue = strDec;
+                        strHexValue = strHex;
                 }
                 return strHexValue;
             }
